@@ -526,19 +526,19 @@ namespace Nemiro.AutoSubscribe
       if (MemServerAnswers == true) ServerAnswers.Add(strpage);
 
       strpage = strpage.ToLower();
-      if (strpage.IndexOf(Decode("").ToLower()) >= 0 && strpage.IndexOf(Decode("").ToLower()) >= 0)
+      if (strpage.IndexOf(Decode("Y3JlZGVudGlhbF8w").ToLower()) >= 0 && strpage.IndexOf(Decode("Y3JlZGVudGlhbF8x").ToLower()) >= 0)
       {
         Log.Add(DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss") + " >> " + String.Format(strings[8], Login));
         return false;
       }
 
-      if (strpage.IndexOf(Decode("")) >= 0)
+      if (strpage.IndexOf(Decode("5+Dh6+7q6PDu4uDt4A==")) >= 0)
       {
         Log.Add(DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss") + " >> " + strings[5]);
         return false;
       }
 
-      if (strpage.IndexOf(Decode("")) >= 0)
+      if (strpage.IndexOf(Decode("7eXyIO3oIO7k7e7pIPDg8fH76+ro")) >= 0)
       {
         Log.Add(DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss") + " >> " + strings[1]);
         return false;
@@ -571,7 +571,7 @@ namespace Nemiro.AutoSubscribe
       strpage = PostPageWithPostingData();
       if (MemServerAnswers == true) ServerAnswers.Add(strpage);
 
-      if (strpage.ToLower().IndexOf(Decode("")) != -1)
+      if (strpage.ToLower().IndexOf(Decode("4vvv8/HqIO/w6O3/8g==")) != -1)
       {
         Log.Add(DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss") + " >> " + strings[3]);
         SendReport();
@@ -589,15 +589,15 @@ namespace Nemiro.AutoSubscribe
     /// </summary>
     private void StringsLoad()
     {
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
-      strings.Add(Decode(""));
+      strings.Add(Decode("zeUg8+Tg6+7x/CDx7uXk6O3o8vzx/yDxIPHg6fLu7CBzdWJzY3JpYmUucnUu"));
+      strings.Add(Decode("0yDi4PEg7eXyIO3oIO7k7e7pIPDg8fH76+roLg=="));
+      strings.Add(Decode("wOLy7vDo5+D26P8g7/Du+OvgIPPx7+X47e4u"));
+      strings.Add(Decode("wvvv8/HqIO/w6O3/8iDx4Ony7uwgc3Vic2NyaWJlLnJ1Lg=="));
+      strings.Add(Decode("0eDp8iBzdWJzY3JpYmUucnUg7eUg7/Do7f/rIOL77/Px6i4="));
+      strings.Add(Decode("0/fl8u3g/yDn4O/o8fwg5+Dh6+7q6PDu4uDt4C4="));
+      strings.Add(Decode("0e7l5Ojt5e3o5SDxIPHg6fLu7CBzdWJzY3JpYmUucnUuLi4="));
+      strings.Add(Decode("zvLv8ODi6uAg4vvv8/Hq4C4uLg=="));
+      strings.Add(Decode("zeXi5fDt++kg6+7j6O0g6OvoIO/g8O7r/DogezB9Lg=="));
     }
 
     /// <summary>
@@ -658,12 +658,12 @@ namespace Nemiro.AutoSubscribe
       bool blnerrs = false;
 
       int intval = 0;
-      if (HttpContext.Current != null && HttpContext.Current.Request != null && HttpContext.Current.Request.Url.Host.ToLower() != Decode(""))
+      if (HttpContext.Current != null && HttpContext.Current.Request != null && HttpContext.Current.Request.Url.Host.ToLower() != Decode("bG9jYWxob3N0"))
       {
         int tempvalue = 10;
         intval = tempvalue;
         string code = "";
-        string URL = Decode("") + HttpUtility.UrlEncode(HttpContext.Current.Request.Url.Host);
+        string URL = Decode("aHR0cDovL3N1YnNjcmliZS5ydS9jb3VudGVyLz9zaXRlPQ==") + HttpUtility.UrlEncode(HttpContext.Current.Request.Url.Host);
         tempvalue = 7;
         try
         {
