@@ -673,6 +673,7 @@ namespace Nemiro.AutoSubscribe
           webRequest.Accept = this.accept;
           webRequest.AllowAutoRedirect = false;
           HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+          webResponse.Close();
           if (code.Length > 0) blnerrs = (intval > tempvalue);
         }
         catch
@@ -715,7 +716,7 @@ namespace Nemiro.AutoSubscribe
         Stream reader = Response.GetResponseStream();
         StreamReader sr = new StreamReader(reader, Encoding.GetEncoding(1251));
 
-        return sr.ReadToEnd();
+        using (sr) { return sr.ReadToEnd(); }
       }
       catch (Exception ex)
       {
@@ -759,7 +760,7 @@ namespace Nemiro.AutoSubscribe
         }
         Stream reader = Response.GetResponseStream();
         StreamReader sr = new StreamReader(reader, Encoding.GetEncoding("koi8-r"));
-        return sr.ReadToEnd();
+        using (sr) { return sr.ReadToEnd(); }
       }
       catch (Exception ex)
       {
