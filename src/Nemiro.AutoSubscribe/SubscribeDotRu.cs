@@ -748,6 +748,7 @@ namespace Nemiro.AutoSubscribe
           Encoding _encoding = Encoding.GetEncoding(1251);
           byte[] data = _encoding.GetBytes(queryData);
 
+          Request.ContentType = "application/x-www-form-urlencoded";
           Request.ContentLength = data.Length;
           Stream writer = Request.GetRequestStream();
           writer.Write(data, 0, data.Length);

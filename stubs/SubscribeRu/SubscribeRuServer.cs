@@ -100,6 +100,8 @@ namespace SubscribeRu
       HttpListenerResponse response = context.Response;
       string path = request.Url.AbsolutePath;
       string login = SessionLogin(request.Headers["Cookie"]);
+      NameValueCollection form = (request.HttpMethod == "POST" && (request.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
+        ? HttpUtility.ParseQueryString(new StreamReader(request.InputStream, windows1251).ReadToEnd(), windows1251) : new NameValueCollection();
       string page;
       Encoding encoding = windows1251;
       if (path == "/AUTHORLOGIN")
@@ -126,8 +128,7 @@ namespace SubscribeRu
       }
       else if (path == "/manage/author/issue/send/simple/" && request.HttpMethod == "POST")
       {
-        string body = new StreamReader(request.InputStream, windows1251).ReadToEnd();
-        page = Page(TakeIssue(login, HttpUtility.ParseQueryString(body, windows1251)));
+        page = Page(TakeIssue(login, form));
         encoding = Encoding.GetEncoding("koi8-r");
       }
       else if (path == "/manage/author/" && login != null)
