@@ -510,7 +510,7 @@ namespace Nemiro.AutoSubscribe
       referer = GetUrl(1);
       queryData = "destination=" + HttpUtility.UrlEncode("/manage/author/") + "&credential_0=" + HttpUtility.UrlEncode(Login) + "&credential_1=" + HttpUtility.UrlEncode(Password);
 
-      string strpage = PostPage();
+      string strpage = PostPageWithPostingData();
       if (MemServerAnswers == true) ServerAnswers.Add(strpage);
       if (strpage == "-1")
       {

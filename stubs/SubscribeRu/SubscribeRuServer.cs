@@ -107,12 +107,12 @@ namespace SubscribeRu
       if (path == "/AUTHORLOGIN")
       {
         string[] account;
-        if (accounts.TryGetValue(request.QueryString["credential_0"] ?? "", out account) && account[1] == request.QueryString["credential_1"])
+        if (accounts.TryGetValue(form["credential_0"] ?? "", out account) && account[1] == form["credential_1"])
         {
           string id = Guid.NewGuid().ToString("N");
           sessions[id] = account[0];
           response.AppendHeader("Set-Cookie", "session=" + id + "; path=/");
-          response.Redirect(request.QueryString["destination"] ?? "/manage/author/");
+          response.Redirect(form["destination"] ?? "/manage/author/");
         }
         else
         {
@@ -137,7 +137,7 @@ namespace SubscribeRu
       }
       else if (path == "/manage/author/" || path == "/author")
       {
-        page = Page("<form action=\"/AUTHORLOGIN\"><input type=\"hidden\" name=\"destination\" value=\"/manage/author/\" />"
+        page = Page("<form method=\"post\" action=\"/AUTHORLOGIN\"><input type=\"hidden\" name=\"destination\" value=\"/manage/author/\" />"
           + "<input name=\"credential_0\" /><input type=\"password\" name=\"credential_1\" /><input type=\"submit\" /></form>");
       }
       else
