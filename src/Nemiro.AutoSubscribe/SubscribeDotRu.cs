@@ -522,7 +522,7 @@ namespace Nemiro.AutoSubscribe
       referer = GetUrl(0);
       queryData = "";
 
-      strpage = PostPage();
+      strpage = GetPage();
       if (MemServerAnswers == true) ServerAnswers.Add(strpage);
 
       strpage = strpage.ToLower();
@@ -692,7 +692,7 @@ namespace Nemiro.AutoSubscribe
     /// Sends the GET request to the URL and returns HTML
     /// </summary>
     /// <returns>The HTML content the requested page</returns>
-    private string PostPage()
+    private string GetPage()
     {
       try
       {
