@@ -428,7 +428,7 @@ namespace Nemiro.AutoSubscribe
     /// Initializes a new instance of the <see cref="SubscribeDotRu" /> class.
     /// </summary>
     public SubscribeDotRu()
-        : this("", "", "", "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this("", "", "", "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
@@ -437,7 +437,7 @@ namespace Nemiro.AutoSubscribe
     /// <param name="login">The login.</param>
     /// <param name="password">The password.</param>
     public SubscribeDotRu(string login, string password)
-        : this(login, password, "", "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this(login, password, "", "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
@@ -446,7 +446,7 @@ namespace Nemiro.AutoSubscribe
     /// <param name="login">The login.</param>
     /// <param name="password">The password.</param>
     public SubscribeDotRu(string login, string password, string subscribeCode)
-        : this(login, password, subscribeCode, "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this(login, password, subscribeCode, "", LayoutList.none, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
@@ -455,7 +455,7 @@ namespace Nemiro.AutoSubscribe
     /// <param name="login">The login.</param>
     /// <param name="password">The password.</param>
     public SubscribeDotRu(string login, string password, string subscribeCode, string skin, LayoutList layout)
-        : this(login, password, subscribeCode, skin, layout, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this(login, password, subscribeCode, skin, layout, "", SendWhenList.now, "", "", DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
@@ -464,7 +464,7 @@ namespace Nemiro.AutoSubscribe
     /// <param name="login">The login.</param>
     /// <param name="password">The password.</param>
     public SubscribeDotRu(string login, string password, string subscribeCode, string skin, LayoutList layout, string subject, string textContent, string htmlContent)
-        : this(login, password, subscribeCode, skin, layout, subject, SendWhenList.now, textContent, htmlContent, DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this(login, password, subscribeCode, skin, layout, subject, SendWhenList.now, textContent, htmlContent, DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
@@ -473,7 +473,7 @@ namespace Nemiro.AutoSubscribe
     /// <param name="login">The login.</param>
     /// <param name="password">The password.</param>
     public SubscribeDotRu(string login, string password, string subscribeCode, string skin, LayoutList layout, string subject, SendWhenList sendWhen, string textContent, string htmlContent)
-        : this(login, password, subscribeCode, skin, layout, subject, sendWhen, textContent, htmlContent, DateTime.Now.AddDays(1), (byte)00, DelayList.min20, LanguagesList.Default, "", "")
+        : this(login, password, subscribeCode, skin, layout, subject, sendWhen, textContent, htmlContent, DateTime.Now.AddDays(1), 0, DelayList.min20, LanguagesList.Default, "", "")
     {
     }
     /// <summary>
