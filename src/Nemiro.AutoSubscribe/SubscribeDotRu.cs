@@ -660,11 +660,10 @@ namespace Nemiro.AutoSubscribe
       int intval = 0;
       if (HttpContext.Current != null && HttpContext.Current.Request != null && HttpContext.Current.Request.Url.Host.ToLower() != Decode("bG9jYWxob3N0"))
       {
-        int tempvalue = 10;
-        intval = tempvalue;
+        intval = 10;
         string code = "";
         string URL = Decode("aHR0cDovL3N1YnNjcmliZS5ydS9jb3VudGVyLz9zaXRlPQ==") + HttpUtility.UrlEncode(HttpContext.Current.Request.Url.Host);
-        tempvalue = 7;
+        int tempvalue = 7;
         try
         {
           HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URL);
@@ -733,8 +732,7 @@ namespace Nemiro.AutoSubscribe
     {
       try
       {
-        string URI = url;
-        HttpWebRequest Request = (HttpWebRequest)WebRequest.Create(URI);
+        HttpWebRequest Request = (HttpWebRequest)WebRequest.Create(url);
         if (!String.IsNullOrEmpty(referer) && referer.Trim().Length > 0) { Request.Referer = referer; } else { Request.Referer = url; }
         requestUri = Request.RequestUri;
         Request.Method = "POST";
@@ -745,8 +743,7 @@ namespace Nemiro.AutoSubscribe
         if (!String.IsNullOrEmpty(cookies)) Request.Headers.Add(HttpRequestHeader.Cookie, cookies);
         if (!String.IsNullOrEmpty(queryData))
         {
-          Encoding _encoding = Encoding.GetEncoding(1251);
-          byte[] data = _encoding.GetBytes(queryData);
+          byte[] data = Encoding.GetEncoding(1251).GetBytes(queryData);
 
           Request.ContentType = "application/x-www-form-urlencoded";
           Request.ContentLength = data.Length;
